@@ -1,0 +1,170 @@
+using UnityEngine;
+using System.Collections;
+public class Scene7 : GameController
+{
+    public GameObject effect;
+
+    public GameObject sourceTransformationObj;
+
+    bool onScreenPressed;
+    bool choiceDone;
+
+    public override IEnumerator Process() {
+		StartCoroutine(StaticParams.AutoFade());
+		
+		yield return new WaitForSeconds(1.2f);
+
+        while (dragonController.TalkDelayed("dr - 5 "))
+		{
+            yield return new WaitForEndOfFrame();
+        }
+
+        while (pepaController.TalkDelayed("hp - 13 "))
+        {
+            yield return new WaitForEndOfFrame();
+        }
+
+
+        Panel_Animals.instance.ShowHide(true, "BlueFish");
+
+        while(!choiceDone)
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                Transform hit = StaticParams.InputMethod();
+
+                if (hit != null)
+                {
+                    if (hit.name  == "BlueFish")
+                    {
+                        choiceDone = true;
+                        Panel_Animals.instance.ShowHide(false, string.Empty);
+
+                        Talker.instance.StopTalkingAndClearQueue();
+                        pepaController.TalkQueue("hp - 15 ");
+                        yield return new WaitWhile(() => pepaController.amITalkingSomethingNow);
+
+                    }
+                    else
+                    {
+                        Debug.Log ("Так меня легко найдет ледяной дракон");
+                        if (!pepaController.amITalkingSomethingNow)
+                        {
+                            pepaController.TalkQueue("hp - 14 ");
+                        }
+                        SoundEffectsController.Play_By_Name("wrong(3)");
+                    }
+                }
+            }
+            yield return null;
+        }
+
+      
+        Destroy(Instantiate(effect, pepa_anim.transform.position, Quaternion.identity), 4.0f);
+
+		 do
+        {
+               pepaController.transform.localScale = Vector3.MoveTowards(pepaController.transform.localScale, Vector3.zero, Time.deltaTime*4.0f);
+               yield return new WaitForEndOfFrame();
+
+        }
+        while (Vector2.Distance  (pepaController.transform.localScale, Vector3.zero) != 0.0f);
+
+
+        GameObject goFish = Instantiate(sourceTransformationObj, GameObject.Find("TransformationPosition").transform.position, Quaternion.identity) as GameObject;
+        Destroy(Instantiate(effect, goFish.transform.position, Quaternion.identity), 4.0f);
+        
+        GameObject eyes = Helpers.Find("Glaza (2)");
+
+        eyes.SetActive(true);
+        while (dragonController.TalkDelayed("dr - 6 "))
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        eyes.SetActive(false);
+
+        
+        dragonController.Walk ("Dragon_1");
+        do
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        while 
+            (dragonController.WalkCheck()) ;
+        dragonController.WalkStop(WalkDirection.inverse);
+
+		while (dragonController.TalkDelayed("dr - 7 "))
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+        dragonController.Walk("Dragon_2");
+        do
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        while
+            (dragonController.WalkCheck());
+        dragonController.WalkStop(WalkDirection.inverse);
+        
+
+        dragon_anim.Play("ipadGet_dino");
+        do
+        {
+            yield return new WaitForEndOfFrame();
+        } while (dragonController.CheckAnim("ipadGet_dino"));
+
+		while (dragonController.TalkDelayed("dr - 8 "))
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		dragon_anim.Play("ipadLook_dino");
+		do
+		{
+			yield return new WaitForEndOfFrame();
+		} while(dragonController.CheckAnim("ipadLook_dino"));
+
+		while (dragonController.TalkDelayed("dr - 10 "))
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+        Destroy(goFish);
+
+        Destroy(Instantiate(effect, goFish.transform.position, Quaternion.identity), 4.0f);
+        Destroy(Instantiate(effect, pepaController.transform.position, Quaternion.identity), 4.0f);
+
+		do
+        {
+               pepaController.transform.localScale = Vector3.MoveTowards(pepaController.transform.localScale, pepaController.defaultPlayerSize, Time.deltaTime*4.0f);
+               yield return new WaitForEndOfFrame();
+
+        }
+        while (Vector2.Distance  (pepaController.transform.localScale, pepaController.defaultPlayerSize) != 0.0f);
+      
+        while (pepaController.TalkDelayed("hp - 16 "))
+        {
+            yield return new WaitForEndOfFrame();
+        }
+
+		while (pepaController.TalkDelayed("hp - 17 "))
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		while (dragonController.TalkDelayed("dr - 13 "))
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+        MapProgressController.SetSceneCompleted();
+
+        if (OBTAVEL_Prototype.SceneLoader.Instance)
+            OBTAVEL_Prototype.SceneLoader.Instance.SwitchToScene(OBTAVEL_Prototype.Scenes.Map);
+        else
+            StartCoroutine (StaticParams.AutoFade("Map", true));
+    }
+
+    
+}

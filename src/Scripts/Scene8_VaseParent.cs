@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Scene8_VaseParent : MonoBehaviour
+{
+    public int number;
+    public bool isUsed;
+}
