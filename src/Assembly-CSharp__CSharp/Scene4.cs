@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using OBTAVEL_Prototype;
 
 public class Scene4 : GameController
 {

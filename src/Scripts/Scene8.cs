@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using OBTAVEL_Prototype;
 
 public class Scene8 : GameController
 {

@@ -29,7 +29,7 @@ public class SmallPlayersController : MonoBehaviour
         {
             case CharacterType.Crab:
                 posNumber = posNumber == 2 ? 1 : 2;
-                GetComponent<PlayerController>().WalkStop();
+                GetComponent<PlayerController>().WalkStop(WalkDirection.inverse);
                 GetComponent<PlayerController>().Walk("CrabWalkPos" + posNumber);
                 break;
             case CharacterType.Fish:

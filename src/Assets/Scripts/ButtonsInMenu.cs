@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using OBTAVEL_Prototype;
 
 public class ButtonsInMenu : MonoBehaviour {
 
@@ -41,6 +42,16 @@ public class ButtonsInMenu : MonoBehaviour {
                SceneLoader.Instance.SwitchToScene(OBTAVEL_Prototype.Scenes.Map);
            }
         );
+        PanelMenu = Helpers.Find("PanelMenu");
+        ButtonSettings = Helpers.Find("Button_Settings", typeof(Button)) as Button;
+        ButtonLanguage = Helpers.Find("ButtonLanguage", typeof(Button)) as Button;
+        ButtonRateMe = Helpers.Find("ButtonRateMe", typeof(Button)) as Button;
+        ButtonNoAds = Helpers.Find("ButtonNoAds", typeof(Button)) as Button;
+        ButtonExit = Helpers.Find("ButtonExit", typeof(Button)) as Button;
+        ButtonSound = Helpers.Find("ButtonSound", typeof(Button)) as Button;
+        ButtonWebSite = Helpers.Find("ButtonWebSite", typeof(Button)) as Button;
+        LanguageScrollBar = Helpers.Find("LanguageScrollBar");
+        DefineButtons();
     }
 
     private void DefineButtons() {

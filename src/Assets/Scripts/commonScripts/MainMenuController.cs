@@ -12,7 +12,7 @@ public class MainMenuController : MonoBehaviour
 			ManagerGoogle.Instance.HideSmallBanner(true);
 		}
 
-		SettingsPanel.OnSettingsShown += SettingsPanel_OnSettingsShown;
+		ButtonsInMenu.OnSettingsShown += SettingsPanel_OnSettingsShown;
 	}
 
 	private void SettingsPanel_OnSettingsShown(bool is_shown)

@@ -2,9 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using PSV_Tutorials;
+using OBTAVEL_Tutorials;
 using DG.Tweening;
-using PSV_Prototype;
+using OBTAVEL_Prototype;
 
 public class Scene10 : GameController
 {

@@ -1,9 +1,9 @@
 using System.Collections;
 using UnityEngine;
-using PSV_Tutorials;
+using OBTAVEL_Tutorials;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using PSV_Prototype;
+using OBTAVEL_Prototype;
 
 public class Scene1 : GameController
 {

@@ -1,0 +1,5 @@
+public enum HelperType {
+	Tap,
+	DragNDrop,
+	Wipe
+}

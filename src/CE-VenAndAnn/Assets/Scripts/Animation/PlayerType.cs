@@ -1,0 +1,6 @@
+public enum PlayerType
+{
+    pepa,
+    dragon,
+    other
+}

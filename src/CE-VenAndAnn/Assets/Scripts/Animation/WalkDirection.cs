@@ -1,0 +1,6 @@
+public enum WalkDirection
+{
+    left,
+    right,
+    inverse
+}

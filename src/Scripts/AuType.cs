@@ -1,0 +1,4 @@
+//the sounds to choose by type (SoundEffectsController.Play_ByType); none is named yet
+public enum AuType
+{
+}

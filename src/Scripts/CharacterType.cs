@@ -1,0 +1,11 @@
+public enum CharacterType
+{
+    Crab,
+    Fish,
+    Fox,
+    Frog,
+    YellowChicken,
+    BlackCrow,
+    BrownLizard,
+    WhiteBird
+}
