@@ -12,7 +12,7 @@ public class SmallPlayersController : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-            if (hit.collider != null && hit.collider.GetComponent<SmallPlayersController>())
+            if (hit.collider != null && hit.collider.GetComponent<SmallPlayersController>() == this)
             {
                 hit.collider.GetComponent<SmallPlayersController>()
                     .OnPress(hit.collider.GetComponent<SmallPlayersController>().CurrentCharacterType);
