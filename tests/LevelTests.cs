@@ -46,6 +46,7 @@ public class LevelTests
 
     static void TapStars(int count)
     {
+        Assert.True(Host.RunUntil(() => GameObject.Find("SmallGame"), 30));
         for (int i = 0; i < count; i++)
         {
             Assert.True(Host.RunUntil(() => GameObject.Find("Point" + i), 30));
@@ -200,6 +201,191 @@ public class LevelTests
         Host.Tap(new Vector3(-2, 1));
         Assert.True(Game.Loaded("Map", 10));
         Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene6));
+        Game.NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    public void Scene8_VasePartsGoToTheirPlacesAWrongOneGoesBack(int controlSwipe)
+    {
+        Game.Reset();
+        PlayerPrefs.SetInt("controlSwipe", controlSwipe);
+        PlayerPrefs.SetInt("CompulsoryPurchaseAttempts", 4);
+        Game.Level<Scene8>(Scenes.Scene8, level =>
+        {
+            level.winEffect = Game.Prefab("Win");
+            Game.Make("VaseParent");
+            Game.Make("DragonWay_1", null, 5, -2);
+            for (int i = 1; i <= 2; i++)
+            {
+                Scene8_VaseChild part = Game.Box<Scene8_VaseChild>("part" + i, null, -4 + 3 * i, 3);
+                part.number = i;
+                part.gameObject.AddComponent<SpriteRenderer>();
+                Game.Box<Scene8_VaseParent>("Slot" + i, null, -4 + 3 * i, -1).number = i;
+            }
+        });
+        Host.Run(2);
+        if (controlSwipe == 0)
+        {
+            Place(At("part1").position, At("Slot2").position, true);
+            Host.Run(1);
+            Assert.Equal("(-1.0, 3.0, 0.0)", At("part1").position.ToString());
+            Assert.False(At("part1").GetComponent<Scene8_VaseChild>().placed);
+        }
+        Place(At("part1").position, At("Slot1").position, controlSwipe == 0);
+        Place(At("part2").position, At("Slot2").position, controlSwipe == 0);
+        Host.Run(2);
+        Assert.Equal("(-1.0, -1.0, 0.0)", At("part1").position.ToString());
+        Assert.True(At("part2").parent == At("Slot2"));
+        Assert.True(Game.Loaded("Map", 10));
+        Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene8));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void Scene10_RubbingTheDirtOffCompletesTheLevel()
+    {
+        Game.Reset();
+        Game.Level<Scene10>(Scenes.Scene10, level =>
+        {
+            level.winEffect = Game.Prefab("Win");
+            Game.Box<MaskCamera>("Mask", null, 0, 0).GetComponent<BoxCollider2D>().size = new Vector2(2, 2);
+            Game.Make("Moch").AddComponent<Scene10_Moch>();
+            Game.Make("Dirt", At("Moch")).AddComponent<SpriteRenderer>();
+            Game.Make("WipeFingerTutor");
+            Game.Make("Elements");
+        });
+        Host.Run(3);
+        MaskCamera mask = Object.FindObjectOfType<MaskCamera>();
+        Assert.True(mask.isGameStarted);
+        Host.Press(new Vector3(-1, -0.8f));
+        for (float y = -0.8f; y < 1; y += 0.5f)
+        {
+            for (float x = -1; x <= 1; x += 0.25f)
+            {
+                Host.Move(new Vector3(x, y));
+                Host.Step();
+            }
+            Assert.Equal(y > 0, mask.isTaskCompleted);
+        }
+        Host.Release();
+        Assert.True(Game.Loaded("Map", 15));
+        Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene10));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void Scene12_EveryFireflyCaughtThenTheMapWhenPaid()
+    {
+        Game.Reset();
+        Game.Level<Scene12>(Scenes.Scene12, level =>
+        {
+            level.effect = Game.Prefab("Spark");
+            Game.Make("FollowPoints");
+            Game.Make("bg1").AddComponent<SpriteRenderer>();
+            for (int i = 1; i <= 3; i++) Game.Box<Transform>("Firefly" + i, null, -3 + 2 * i, 2);
+        });
+        BillingManager.RecordPurchase(BillingManager.Products.SKU_ADMOB);
+        Host.Run(2);
+        for (int i = 1; i <= 3; i++)
+        {
+            Assert.False(Game.Logged("Game finished"));
+            Host.Tap(At("Firefly" + i).position);
+        }
+        Host.Step();
+        Assert.True(Game.Logged("Game finished"));
+        Assert.True(Game.Loaded("Map", 10));
+        Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene12));
+        Game.NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(0)]
+    public void Scene14_EachDroppedSockHangsBesideItsPairAWrongHangerIsToldOff(int controlSwipe)
+    {
+        Game.Reset();
+        PlayerPrefs.SetInt("controlSwipe", controlSwipe);
+        Game.Clip("hp - 36", 0.3f);
+        Game.Level<Scene14>(Scenes.Scene14, level =>
+        {
+            level.effectGood = Game.Prefab("Good");
+            level.effectBad = Game.Prefab("Bad");
+            level.winEffect = Game.Prefab("Win");
+            Game.Make("WinEffectPos");
+            Game.Make("WayPointDragon_1", null, 5, -2);
+            for (int pair = 1; pair <= 2; pair++)
+            {
+                foreach (string side in new[] { "a", "b" })
+                {
+                    Scene14_Sock sock = Game.Box<Scene14_Sock>("Sock" + pair + side, null, pair * 4 - 8 + (side == "a" ? 0 : 2), -3);
+                    sock.gameObject.AddComponent<Animator>();
+                    sock.pairNumber = pair;
+                    sock.primary = side == "a";
+                }
+                Transform hanger = Game.Box<Scene14_Hanger>("Hanger" + pair, null, pair * 8 - 12, 2).transform;
+                Game.Make("Place1", hanger, hanger.position.x - 0.3f, 2.5f);
+                Game.Make("Place2", hanger, hanger.position.x + 0.3f, 2.5f);
+                Game.Make("EffectPos", hanger);
+            }
+        });
+        System.Action<string, string> hang = (sock, hanger) =>
+        {
+            if (controlSwipe == 0) Place(At(sock).position, At(hanger).position, true);
+            else Host.Tap(At(hanger).position);
+        };
+        Host.Run(3);
+        hang("Sock1b", "Hanger2");
+        Host.Run(1);
+        Assert.True(Game.Logged("Playing: hp - 36"));
+        Assert.Equal(SockState.nowhere, At("Sock1b").GetComponent<Scene14_Sock>().currentSockState);
+        hang("Sock1b", "Hanger1");
+        Host.Run(2);
+        Assert.True(At("Sock1b").parent == At("Hanger1").Find("Place2"));
+        hang("Sock2b", "Hanger2");
+        Host.Run(2);
+        Assert.True(At("Sock2b").parent == At("Hanger2").Find("Place2"));
+        Assert.True(Game.Loaded("Map", 15));
+        Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene14));
+        Game.NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(0)]
+    public void Scene16_StarsThenCakesOnPlatesThenTheEndingIsSet(int controlSwipe)
+    {
+        Game.Reset();
+        PlayerPrefs.SetInt("controlSwipe", controlSwipe);
+        PlayerPrefs.SetInt("Scene2Version", 1);
+        Game.Level<Scene16>(Scenes.Scene16, level =>
+        {
+            level.effect = Game.Prefab("Stars");
+            StarPoints();
+            Game.Make("CakeBIG");
+            Transform cakes = Game.Make("Cake2").transform;
+            Transform plates = Game.Make("Plates").transform;
+            for (int i = 1; i <= 5; i++)
+            {
+                Game.Box<Scene8_VaseChild>("Cake_" + i, cakes, -6 + 2 * i, 3).gameObject.AddComponent<SpriteRenderer>();
+                Game.Box<Scene8_VaseParent>("CharPlate" + i, plates, -6 + 2 * i, -3.5f);
+            }
+            Frozen("Fox", 0);
+        });
+        TapStars(6);
+        Host.Run(3);
+        for (int i = 1; i <= 5; i++)
+        {
+            Place(At("Cake_" + i).position, At("CharPlate" + i).position, controlSwipe == 0);
+        }
+        Host.Run(1);
+        Assert.StartsWith("CharPlate", At("Cake_1").parent.name);
+        Assert.Equal(At("Cake_1").parent.position.ToString(), At("Cake_1").position.ToString());
+        Assert.True(Game.Loaded("Scene1", 10));
+        Assert.Equal(1, PlayerPrefs.GetInt("Scene1Version"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Scene2Version", -1));
+        Assert.True(MapProgressController.CheckIsLevelCompleted(Scenes.Scene16));
         Game.NoExceptions();
     }
 }
