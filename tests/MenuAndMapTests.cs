@@ -196,6 +196,25 @@ public class MenuAndMapTests
         Game.NoExceptions();
     }
 
+    [Fact]
+    public void Map_LevelsGoInNumberOrderAndNothingStartsOnceAllAreDone()
+    {
+        Game.Reset();
+        for (int i = 1; i <= 9; i++) PlayerPrefs.SetInt("Scene" + i + "_completed", 1);
+        Map();
+        Host.LoadScene("Map");
+        Host.Step();
+        Assert.True(GameObject.Find("Scene10").GetComponent<MapObjects>().isNext);
+        Assert.False(GameObject.Find("Scene11").GetComponent<MapObjects>().isUnlocked);
+
+        for (int i = 10; i <= 16; i++) PlayerPrefs.SetInt("Scene" + i + "_completed", 1);
+        Host.LoadScene("Map");
+        Host.Run(8);
+        Assert.Equal("Map", Application.loadedLevelName);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MapObjects>(), m => m.isNext);
+        Game.NoExceptions();
+    }
+
     static void PurchaseScene()
     {
         Host.Scene("CompulsoryPurchase", () =>

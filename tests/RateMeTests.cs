@@ -121,4 +121,39 @@ public class RateMeTests
         Assert.True(rateMe.CheckIsExitAllowe());
         Game.NoExceptions();
     }
+
+    [Fact]
+    public void RateMeText_FollowsTheLanguageInUse()
+    {
+        Game.Reset();
+        RateMeModule module = Module();
+        string[] expected = { "Если тебе", "If you like", "If you like", "Se você" };
+        string[] chosen = { "Ukrainian", "German", "Nonsense", "Portuguese" };
+        for (int i = 0; i < chosen.Length; i++)
+        {
+            PlayerPrefs.SetString("languageManual", chosen[i]);
+            Assert.StartsWith(expected[i], module.GetLocalisedText());
+        }
+    }
+
+    [Fact]
+    public void SceneMode_ATargetSetDuringTheFadeWinsAndClosingGoesOnToIt()
+    {
+        Game.Reset();
+        Game.Boot();
+        RateMeModule module = Module();
+        module.scene_mode = true;
+        Host.Scene("RateMeScene", () => Game.Make("Close").AddComponent<CloseButton>());
+        Host.Reachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        OBTAVEL_Prototype.SceneLoader loader = OBTAVEL_Prototype.SceneLoader.Instance;
+        loader.SwitchToScene(OBTAVEL_Prototype.Scenes.Map);
+        Host.Run(0.5f);
+        Assert.True(module.ShowDialogue());
+        Assert.True(Game.Loaded("RateMeScene", 1));
+        Assert.Equal(OBTAVEL_Prototype.Scenes.RateMeScene, loader.GetCurrentScene());
+        Object.FindObjectOfType<CloseButton>().OnPointerClick(null);
+        Assert.True(Game.Loaded("Map", 2));
+        Assert.Equal(OBTAVEL_Prototype.Scenes.Map, loader.GetCurrentScene());
+        Game.NoExceptions();
+    }
 }
