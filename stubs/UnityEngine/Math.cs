@@ -43,10 +43,7 @@ namespace UnityEngine
 
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {
-            Vector2 to = target - current;
-            float distance = to.magnitude;
-            if (distance <= maxDistanceDelta || distance == 0) return target;
-            return current + to / distance * maxDistanceDelta;
+            return Vector3.MoveTowards(current, target, maxDistanceDelta);
         }
 
         public override string ToString()
