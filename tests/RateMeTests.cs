@@ -61,7 +61,7 @@ public class RateMeTests
 
         Host.Run(60);
         Assert.True(module.ShowDialogue());
-        panel.GetComponentInChildren<CloseButton>().OnPointerClick(null);
+        panel.transform.GetComponentInChildren<CloseButton>().OnPointerClick(null);
         Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:closed"));
         Assert.False(panel.activeSelf);
 

@@ -80,7 +80,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color = new Color(1, 1, 1, 1);
-        public Sprite sprite;
     }
 
     public class LineRenderer : Renderer
@@ -140,7 +139,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying = true, isPaused;
+        internal bool isPlaying = true, isPaused;
 
         public void Play(bool withChildren = true)
         {

@@ -245,11 +245,6 @@ namespace UnityEngine
         {
             return (byte)Math.Round(Mathf.Clamp01(f) * 255);
         }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Color32

@@ -45,11 +45,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -168,11 +163,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return components.FirstOrDefault(c => type.IsInstanceOfType(c));
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return transform.GetComponentInChildren<T>();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -318,12 +308,6 @@ namespace UnityEngine
         {
             get { return parent ? parent.rotation * localRotation : localRotation; }
             set { localRotation = parent ? Quaternion.Inverse(parent.rotation) * value : value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
         }
 
         public Vector3 lossyScale

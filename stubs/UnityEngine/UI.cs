@@ -31,7 +31,7 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public Color color = new Color(1, 1, 1, 1);
-        public Sprite sprite, overrideSprite;
+        public Sprite overrideSprite;
     }
 
     public class Text : MonoBehaviour

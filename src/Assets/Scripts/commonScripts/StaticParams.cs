@@ -32,7 +32,7 @@ public static class StaticParams {
 	}
 
 	//a full-screen black overlay
-	public static GameObject FadeOverlay(float _alpha){
+	internal static GameObject FadeOverlay(float _alpha){
 		GameObject go = new GameObject("Fade");
 		SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
 		sr.sortingOrder = 1000;
