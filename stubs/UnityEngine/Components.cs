@@ -61,13 +61,8 @@ namespace UnityEngine
         /// <summary>The enabled boxes of active objects that hold the point, nearest to the camera first.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
         {
-            return FindObjectsOfType<BoxCollider2D>().Where(c => c.enabled && c.Contains(origin))
+            return Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.enabled && c.Contains(origin))
                 .OrderBy(c => c.transform.position.z).Select(c => new RaycastHit2D { collider = c }).ToArray();
-        }
-
-        static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Object.FindObjectsOfType<T>();
         }
     }
 
