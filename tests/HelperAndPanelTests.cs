@@ -74,7 +74,6 @@ public class HelperAndPanelTests
         Host.LoadScene("Level");
         Assert.False(GameObject.Find("OrangeFox"));
         Panel_Animals.instance.ShowHide(true, "OrangeFox");
-        Panel_Animals.instance.SetHelper("GreenFrog");
         Animator fox = GameObject.Find("OrangeFox").GetComponent<Animator>();
         Animator frog = GameObject.Find("GreenFrog").GetComponent<Animator>();
         Host.Run(3.1f);
@@ -83,12 +82,19 @@ public class HelperAndPanelTests
         Host.Run(3);
         Assert.True(frog.GetBool("Show"));
         Assert.True(Host.RunUntil(() => GameObject.Find("Finger").transform.localScale.x < 1, 1));
-        Assert.Equal(2f, GameObject.Find("Finger").transform.position.x);
+        Assert.Equal(-2f, GameObject.Find("Finger").transform.position.x);
 
-        Host.Tap(new Vector3(2, 0));
-        Assert.True(frog.GetBool("Pressed"));
+        Host.Tap(new Vector3(-2, 0));
+        Assert.True(fox.GetBool("Pressed"));
         Assert.True(Game.Logged("Playing: Button - Click"));
         Assert.False(GameObject.Find("Finger"));
+        Panel_Animals.instance.ShowHide(false, string.Empty);
+
+        Panel_Animals.instance.ShowHide(true, "OrangeFox");
+        Host.Run(2);
+        Panel_Animals.instance.ShowHide(false, string.Empty);
+        Host.Run(6);
+        Assert.False(Helpers.Find("Finger"));
         Game.NoExceptions();
     }
 

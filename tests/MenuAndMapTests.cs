@@ -88,7 +88,9 @@ public class MenuAndMapTests
     public void SettingsButtons_DoWhatTheMenuDefines()
     {
         Game.Reset();
-        Game.Clip("hp - 1 ", 1, "Russian");
+        Game.Clip("hp - 1 ");
+        AudioClip russian = Game.Clip("hp - 1 ", 1, "Russian");
+        SoundEffectsController.list_sound_effects.Clear();
         MainMenu();
         Host.LoadScene("MainMenu");
         List<bool> shown = new List<bool>();
@@ -112,11 +114,11 @@ public class MenuAndMapTests
 
         Game.Click("ButtonLanguage");
         Assert.True(Helpers.Find("LanguageScrollBar").activeSelf);
-        SoundEffectsController.list_sound_effects.Clear();
         UnityEngine.Object.FindObjectOfType<ButtonsInMenu>().ChangeLanguage(new GameObject("ButtonRussian"));
         Assert.Equal("Russian", PlayerPrefs.GetString("languageManual"));
         Assert.False(Helpers.Find("LanguageScrollBar").activeSelf);
-        Assert.Equal("hp - 1 ", SoundEffectsController.SelectSingle("hp - 1").name);
+        Game.Make("Talker").AddComponent<Talker>().TalkQueue("hp - 1 ");
+        Assert.Same(russian, UnityEngine.Object.FindObjectOfType<SoundTrack>().AudioSrc.clip);
         Assert.Equal("Russian", GameObject.Find("ButtonLanguage").GetComponent<Image>().overrideSprite.name);
 
         Game.Click("ButtonSound");

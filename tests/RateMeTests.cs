@@ -1,3 +1,4 @@
+using System.Globalization;
 using RateMePlugin;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,6 +15,8 @@ public class RateMeTests
             GameObject panel = Game.Make("Panel");
             panel.SetActive(false);
             module.rate_me_panel = panel;
+            module.snd_en = Game.Clip("rate_en");
+            module.snd_fr = Game.Clip("rate_fr");
             Game.Make("Text", panel.transform).AddComponent<TextScript>();
             for (int i = 1; i <= 5; i++)
             {
@@ -50,6 +53,9 @@ public class RateMeTests
         PlayerPrefs.SetString("languageManual", "French");
         Assert.True(module.ShowDialogue());
         Assert.StartsWith("Si vous aimez", Part<Text>("Text").text);
+        AudioSource voice = module.GetComponent<AudioSource>();
+        Assert.True(voice.isPlaying);
+        Assert.Equal("rate_fr", voice.clip.name);
         Assert.False(Part<Button>("Rate").interactable);
 
         Part<StarScript>("Star2").OnPointerDown(null);
@@ -57,6 +63,7 @@ public class RateMeTests
         Part<RateButtonScript>("Rate").OnPointerClick(null);
         Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:negative"));
         Assert.False(panel.activeSelf);
+        Assert.False(voice.isPlaying);
         Assert.False(module.ShowDialogue());
 
         Host.Run(60);
@@ -127,8 +134,18 @@ public class RateMeTests
     {
         Game.Reset();
         RateMeModule module = Module();
-        string[] expected = { "Если тебе", "If you like", "If you like", "Se você" };
-        string[] chosen = { "Ukrainian", "German", "Nonsense", "Portuguese" };
+        CultureInfo device = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            Assert.StartsWith("Si vous aimez", module.GetLocalisedText());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+        string[] expected = { "Если тебе", "If you like", "Se você" };
+        string[] chosen = { "Ukrainian", "Nonsense", "Portuguese" };
         for (int i = 0; i < chosen.Length; i++)
         {
             PlayerPrefs.SetString("languageManual", chosen[i]);

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum KeyCode { Q, R, T, Z }
 
-    public enum SystemLanguage { Arabic, Chinese, English, German, Indonesian, Portuguese, Russian, Spanish, Unknown }
+    public enum SystemLanguage { Arabic, Belarusian, Catalan, Chinese, English, French, German, Indonesian, Italian, Polish, Portuguese, Russian, Spanish, Ukrainian, Unknown }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 

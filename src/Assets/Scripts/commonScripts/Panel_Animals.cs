@@ -28,6 +28,11 @@ public class Panel_Animals : MonoBehaviour {
 	
 	public void ShowHide(bool _show, string _targetName = ""){
 		StartCoroutine(Show(_show, _targetName));
+		if(_show){
+			SetHelper(_targetName);
+		}else if(ieHelper != null){
+			StopCoroutine(ieHelper);
+		}
 
 		if(!_show && finger != null){
 			if(finger.IsPlaying){

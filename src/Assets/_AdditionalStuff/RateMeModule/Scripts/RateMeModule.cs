@@ -258,7 +258,7 @@ namespace RateMePlugin
 					scene_is_switched = true;
 				}
 
-				if(!show) PlaySound(false);
+				PlaySound(show);
 			}
 
 			return scene_is_switched;

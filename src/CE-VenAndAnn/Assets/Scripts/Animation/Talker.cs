@@ -63,7 +63,8 @@ public class Talker : MonoBehaviour
             tp.targetName = list_Queue[0];
             list_Queue.RemoveAt(0);
 
-            AudioClip clip = SoundEffectsController.SelectSingle(tp.targetName);
+            //the last clip of the name, as SoundEffectsController.Play_By_Name takes it: the language chosen last
+            AudioClip clip = SoundEffectsController.list_sound_effects.FindLast(c => c.name.Contains(tp.targetName));
             if (StaticParams.isSound && clip)
             {
                 current = tp;
