@@ -335,7 +335,10 @@ public class LevelTests
             if (controlSwipe == 0) Place(At(sock).position, At(hanger).position, true);
             else Host.Tap(At(hanger).position);
         };
-        Host.Run(3);
+        Assert.True(Host.RunUntil(() => Camera.main.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Zoom_IN"), 3));
+        Host.Tap(At("Hanger1").position);
+        Assert.False(Game.Logged("Playing: hp - 36"));
+        Host.Run(2);
         hang("Sock1b", "Hanger2");
         Host.Run(1);
         Assert.True(Game.Logged("Playing: hp - 36"));

@@ -50,7 +50,6 @@ public class SoundTests
         SoundScene();
         Game.Clip("hp - 1 ", 1);
         Game.Clip("hp - 2 ", 2);
-        Game.Clip("hp - 3 ", 1);
         PlayerController pepa = Object.FindObjectOfType<PlayerController>();
 
         Assert.True(pepa.TalkDelayed("hp - 1 "));
@@ -64,8 +63,17 @@ public class SoundTests
 
         Host.Key(KeyCode.Q);
         Host.Step(3);
-        SoundEffectsController.Play_By_Name_Delayed("hp - 3 ");
-        Assert.True(Game.Logged("Playing: hp - 3 "));
+        Host.Log.Clear();
+        SoundEffectsController.Play_By_Name_Delayed("hp - 2 ");
+        SoundTrack queued = SoundEffectsController.soundTrackNOW;
+        int passes = 0;
+        bool atEnd = false;
+        queued.complete_action += (track, offset) => passes++;
+        queued.destroy_action += (track, end, offset, clip) => atEnd = end;
+        SoundEffectsController.Play_By_Name("hp - 1 ");
+        Host.Run(3);
+        Assert.Single(Host.Log, l => l == "Playing: hp - 2 ");
+        Assert.True(passes == 1 && atEnd);
         Game.NoExceptions();
     }
 

@@ -46,6 +46,7 @@ public class Scene4 : GameController
         else if (psSmoke)
         {
             psSmoke.Stop(true);
+            Destroy(psSmoke.gameObject, 10);
         }
     }
 

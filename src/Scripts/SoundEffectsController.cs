@@ -57,6 +57,7 @@ public class SoundEffectsController : MonoBehaviour
         }
         else
         {
+            list_sound_effects.Clear();
             SwitchLanguage(PlayerPrefs.GetString("languageManual"));
         }
     }
@@ -318,9 +319,9 @@ public class SoundEffectsController : MonoBehaviour
 
     static void soundDestroyEvent(SoundTrack track, bool atEndOfSound, float offset, AudioClip _clip)
     {
-        list_PlayQueue.Remove(_clip);
+        bool wasQueued = list_PlayQueue.Remove(_clip);
         list_PlayQueue_SoundTrack.Remove(track);
-        if (list_PlayQueue.Count > 0)
+        if (wasQueued && list_PlayQueue.Count > 0)
         {
             StartNextSound(0, list_PlayQueue[0]);
         }

@@ -58,8 +58,8 @@ public class SoundTrack : MonoBehaviour
             return;
         }
 
-        //the clip wrapped round (a loop) or ran out
-        bool passEnded = AudioSrc.isPlaying || AudioSrc.time >= AudioSrc.clip.length;
+        //the clip wrapped round (a loop) or ran out (a source that ran out has stopped and put its time back to 0)
+        bool passEnded = AudioSrc.isPlaying || lastTime + Time.deltaTime * AudioSrc.pitch >= AudioSrc.clip.length;
         lastTime = AudioSrc.time;
         if (passEnded)
         {

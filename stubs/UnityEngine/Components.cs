@@ -250,7 +250,7 @@ namespace UnityEngine
             if (loop && clip.length > 0) time -= clip.length;
             else
             {
-                time = clip.length;
+                time = 0;
                 isPlaying = false;
             }
         }

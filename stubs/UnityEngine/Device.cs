@@ -14,6 +14,13 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
+    public enum TouchPhase { Began, Stationary }
+
+    public struct Touch
+    {
+        public TouchPhase phase;
+    }
+
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
@@ -109,6 +116,12 @@ namespace UnityEngine
         public static int touchCount
         {
             get { return 0; }
+        }
+
+        /// <summary>No touches here (touchCount is 0): any index is out of range, as on a device with none.</summary>
+        public static Touch GetTouch(int index)
+        {
+            throw new ArgumentOutOfRangeException(nameof(index));
         }
 
         public static bool GetMouseButtonDown(int button)

@@ -279,7 +279,7 @@ public class Scene14 : GameController
         if (Input.GetMouseButtonDown(0))
         {
             Transform hit3 = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero).transform;
-            if (hit3 && hit3.transform.GetComponent<Scene14_Hanger>())
+            if (hit3 && hit && hit3.transform.GetComponent<Scene14_Hanger>())
             {
                 Scene14_Hanger hanger = hit3.transform.GetComponent<Scene14_Hanger>();
                 switch (hanger.currentHangerState)

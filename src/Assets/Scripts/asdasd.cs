@@ -41,6 +41,8 @@ public class AssetBundleLoader : MonoBehaviour {
 	}
 
 	void OnGUI(){
+		if (www == null)
+			return;
 
 		int i = (int)(www.progress*100);
 		GUI.Label (new Rect (50, 50, 50, 50), i.ToString());

@@ -68,11 +68,11 @@ public class GameController : MonoBehaviour {
 		SpriteRenderer srFail = _go.GetComponent<SpriteRenderer>();
 		float _aTrue = srTrue.color.a; 
 		do{
-			_aTrue = Mathf.MoveTowards(_aTrue, 255, Time.deltaTime);
+			_aTrue = Mathf.MoveTowards(_aTrue, 1, Time.deltaTime);
 			Color clTrue = new Color(srTrue.color.r, srTrue.color.g, srTrue.color.b, _aTrue);
 			srTrue.color = clTrue;
 			yield return new WaitForEndOfFrame();
-		}while(_aTrue != 255);
+		}while(_aTrue != 1);
 	}
 
 	public virtual IEnumerator Process(){
@@ -80,6 +80,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public virtual void FindCharacters(){
+		list_AllPlayers.Clear();
 		foreach(PlayerController pc in FindObjectsOfType(typeof(PlayerController))){
 			if(pc.playerType == PlayerType.pepa){
 				pepaController = pc;

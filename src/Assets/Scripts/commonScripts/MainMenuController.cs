@@ -15,6 +15,11 @@ public class MainMenuController : MonoBehaviour
 		ButtonsInMenu.OnSettingsShown += SettingsPanel_OnSettingsShown;
 	}
 
+	private void OnDestroy()
+	{
+		ButtonsInMenu.OnSettingsShown -= SettingsPanel_OnSettingsShown;
+	}
+
 	private void SettingsPanel_OnSettingsShown(bool is_shown)
 	{
 

@@ -13,6 +13,7 @@ public class Panel_Animals : MonoBehaviour {
 
 	FingerTutorial finger;
 	IEnumerator ieHelper;
+	IEnumerator ieShow;
 	
 	void Awake(){
 		FingerManager.Init();
@@ -27,7 +28,11 @@ public class Panel_Animals : MonoBehaviour {
 	}
 	
 	public void ShowHide(bool _show, string _targetName = ""){
-		StartCoroutine(Show(_show, _targetName));
+		if(ieShow != null){
+			StopCoroutine(ieShow);
+		}
+		ieShow = Show(_show, _targetName);
+		StartCoroutine(ieShow);
 		if(_show){
 			SetHelper(_targetName);
 		}else if(ieHelper != null){
@@ -96,14 +101,14 @@ public class Panel_Animals : MonoBehaviour {
 	}
 
 	void Check(){
-		if(Input.GetMouseButtonDown(0) || Input.touchCount > 0){
+		if(Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)){
 			if(finger.IsPlaying){
 				finger.Hide();
 			}else{
 				finger.Show();
 			}
 		}
-		if(Input.GetMouseButtonDown(1) || Input.touchCount > 0){
+		if(Input.GetMouseButtonDown(1) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)){
 			finger.NextStep();
 		}
 	}

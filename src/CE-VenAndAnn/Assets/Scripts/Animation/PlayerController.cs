@@ -245,7 +245,7 @@ public class PlayerController : MonoBehaviour
         {
             lastPhrase = t[0];
         }
-        else
+        else if (t.Count > 1)
             lastPhrase = t[1];
 
         list_TalkQueue.Add(lastPhrase);

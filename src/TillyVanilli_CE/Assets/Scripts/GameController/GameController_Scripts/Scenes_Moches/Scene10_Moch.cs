@@ -31,7 +31,7 @@ public class Scene10_Moch : MonoBehaviour
             if (curPS)
             {
                 curPS.Stop();
-                Destroy(curPS, 10);
+                Destroy(curPS.gameObject, 10);
             }
         }
     }
@@ -73,7 +73,7 @@ public class Scene10_Moch : MonoBehaviour
                 if (curPS)
                 {
                     curPS.Stop();
-                    Destroy(curPS, 10);
+                    Destroy(curPS.gameObject, 10);
                 }
             }
         }
