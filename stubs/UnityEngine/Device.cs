@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum TouchPhase { Began, Stationary }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
