@@ -451,7 +451,7 @@ public class Scene2: GameController {
 				if (selectedStar && selectedStar.name == list_Points[rightActionsDone].name) {
 					SFX.Play("magic - магия", 1);
 					selectedStar.GetComponentInChildren<ParticleSystem>().Pause(true);
-					Destroy(Instantiate(effect, selectedStar.position, Quaternion.identity) as GameObject, 3.0f);
+					Destroy(Instantiate(effect, selectedStar.position, Quaternion.identity), 3.0f);
 					linerenderer.SetPosition(rightActionsDone, selectedStar.position);
 					rightActionsDone++;
 					linerenderer.SetVertexCount(rightActionsDone + 1);

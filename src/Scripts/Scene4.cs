@@ -105,7 +105,7 @@ public class Scene4 : GameController
                     Smoke(false, hit.transform.position);
 
                     list_dirty.Remove(hit.gameObject);
-                    Destroy(Instantiate(effect, hit.transform.position, Quaternion.identity) as GameObject, 4.0f);
+                    Destroy(Instantiate(effect, hit.transform.position, Quaternion.identity), 4.0f);
 
                     SetFreeHelper();
                 }

@@ -95,7 +95,7 @@ public class Scene6 : GameController {
             item.EffectStopSimulate();
         }
 
-        Destroy(Instantiate(winEffect, GameObject.Find("Kartina").transform.position, Quaternion.identity) as GameObject, 5.0f);
+        Destroy(Instantiate(winEffect, GameObject.Find("Kartina").transform.position, Quaternion.identity), 5.0f);
 
         yield return new WaitForSeconds(3.0f);
 

@@ -169,7 +169,7 @@ public class Scene8 : GameController
         Debug.Log("END");
         HelperStop();
         
-        Destroy(Instantiate(winEffect, GameObject.Find("VaseParent").transform.position, Quaternion.identity) as GameObject, 5);
+        Destroy(Instantiate(winEffect, GameObject.Find("VaseParent").transform.position, Quaternion.identity), 5);
 
         yield return new WaitForSeconds(3f);
         dragonController.Walk("DragonWay_1");

@@ -58,15 +58,15 @@ public class Scene11 : GameController
             }
             yield return null;
         }
-        Destroy(Instantiate((GameObject)effect, pepa_anim.transform.position, Quaternion.identity), 4.0f);
+        Destroy(Instantiate(effect, pepa_anim.transform.position, Quaternion.identity), 4.0f);
         do
         {
             pepaController.transform.localScale = Vector3.MoveTowards(pepaController.transform.localScale, Vector3.zero, Time.deltaTime * 4.0f);
             yield return new WaitForEndOfFrame();
         }
         while(Vector2.Distance(pepaController.transform.localScale, Vector3.zero) != 0.0f);
-        GameObject goFish = (GameObject)Instantiate((GameObject)sourceTransformationObj, GameObject.Find("TransPos").transform.position, Quaternion.identity);
-        Destroy(Instantiate((GameObject)effect, goFish.transform.position, Quaternion.identity), 4.0f);
+        GameObject goFish = (GameObject)Instantiate(sourceTransformationObj, GameObject.Find("TransPos").transform.position, Quaternion.identity);
+        Destroy(Instantiate(effect, goFish.transform.position, Quaternion.identity), 4.0f);
         GameObject eyes = Helpers.Find("Glaza (2)");
         eyes.SetActive(true);
         while (dragonController.TalkDelayed("dr - 6 "))
@@ -113,8 +113,8 @@ public class Scene11 : GameController
             yield return new WaitForEndOfFrame();
         }
         Destroy(goFish);
-        Destroy(Instantiate((GameObject)effect, goFish.transform.position, Quaternion.identity), 4.0f);
-        Destroy(Instantiate((GameObject)effect, pepaController.transform.position, Quaternion.identity), 4.0f);
+        Destroy(Instantiate(effect, goFish.transform.position, Quaternion.identity), 4.0f);
+        Destroy(Instantiate(effect, pepaController.transform.position, Quaternion.identity), 4.0f);
         do
         {
             pepaController.transform.localScale = Vector3.MoveTowards(pepaController.transform.localScale, pepaController.defaultPlayerSize, Time.deltaTime * 4.0f);

@@ -117,7 +117,7 @@ public class Scene12 : GameController
                             pos = new Vector2(pos.x, pos.y - 20);
                         }
                         fireFly.followPoint.transform.position = new Vector2(pos.x, pos.y);
-                        Destroy((GameObject)Instantiate(effect, fireFly.firefly.transform.position, Quaternion.identity), 3.0f);
+                        Destroy(Instantiate(effect, fireFly.firefly.transform.position, Quaternion.identity), 3.0f);
                         StartCoroutine(ChangeColorBG());
                         RunHelper();
                         break;

@@ -290,7 +290,7 @@ public class Scene16 : GameController
 				if (tr && tr.name == list_Points[rightActionsDone].name) {
 					SFX.Play ("magic - магия");
 					tr.GetComponentInChildren<ParticleSystem> ().Pause(true);
-					Destroy (Instantiate (effect, tr.position, Quaternion.identity) as GameObject, 3f);
+					Destroy (Instantiate (effect, tr.position, Quaternion.identity), 3f);
 					linerenderer.SetPosition (rightActionsDone, tr.position);
 					rightActionsDone++;
 					linerenderer.SetVertexCount (rightActionsDone + 1);

@@ -63,7 +63,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public virtual IEnumerator ChangeColor(GameObject _go){
-		GameObject goTrue = GameObject.Find(_go.name + "_True") as GameObject;
+		GameObject goTrue = GameObject.Find(_go.name + "_True");
 		SpriteRenderer srTrue = goTrue.GetComponent<SpriteRenderer>();
 		SpriteRenderer srFail = _go.GetComponent<SpriteRenderer>();
 		float _aTrue = srTrue.color.a; 

@@ -49,7 +49,7 @@ public class MapObjects:MonoBehaviour{
 		effect = Resources.Load<GameObject>("MapUnlockNewItem");
 		
 		curLevelNumber = StaticParams.GetNumberFromName(transform.name);
-		GameObject goWaySceneNumb = GameObject.Find("WayScene"+curLevelNumber) as GameObject;
+		GameObject goWaySceneNumb = GameObject.Find("WayScene"+curLevelNumber);
 		if(goWaySceneNumb){
 			foreach(Transform t in goWaySceneNumb.transform){
 				Way w = new Way();

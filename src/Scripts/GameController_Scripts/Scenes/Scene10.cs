@@ -43,7 +43,7 @@ public class Scene10 : GameController
         {
             yield return new WaitForEndOfFrame();
         }
-        Destroy(Instantiate(winEffect, GameObject.Find("Elements").transform.position, Quaternion.identity) as GameObject, 5f);
+        Destroy(Instantiate(winEffect, GameObject.Find("Elements").transform.position, Quaternion.identity), 5f);
         Scene10_Moch.instance.SetEnableDisable(false);
         yield return new WaitForSeconds(3);
 
